@@ -15,7 +15,7 @@ namespace Mivolin.Terminal.Adapter.Updater.Tasks
 
         public override TaskResult Execute()
         {
-            FileToDownload = string.Format("{0}{1}/{2}", "https://integrationdownloads.payments.example/MivolinTerminalAdapter/", this.Values["VersionNumber"], "Installer(MivolinTerminalAdapter).msi");
+            FileToDownload = string.Format("{0}{1}/{2}", Mivolin.Common.Settings.IntegrationServers.INSTALLER_DOWNLOADS, this.Values["VersionNumber"], "Installer(MivolinTerminalAdapter).msi");
             return base.Execute();
         }
 

@@ -1,0 +1,9 @@
+using System.Collections.Specialized;
+
+namespace Mivolin.Terminal.Adapter.Updater.Utilities
+{
+    public interface IUpdaterTelemetry
+    {
+        NameValueCollection CreateTelemetryHeaders();
+    }
+}

@@ -17,13 +17,14 @@ namespace Mivolin.Common.Settings
     public class RegistryEditor : IRegistryEditor
     {
         private const string ADAPTER_KEY = @"SOFTWARE\Mivolin\Terminal Adapter";
+        private const string ADAPTER_KEY_NAME = @"HKEY_LOCAL_MACHINE\" + ADAPTER_KEY;
 
         /// <summary>
         /// Returns an empty string where the value is not set.
         /// </summary>
         public string GetRegistryValue(string name)
         {
-            return Convert.ToString(Registry.GetValue(Registry.LocalMachine.Name + @"\" + ADAPTER_KEY, name, string.Empty));
+            return Convert.ToString(Registry.GetValue(ADAPTER_KEY_NAME, name, string.Empty));
         }
 
         public IDictionary<string, string> GetRegistryValues(string subKey)
@@ -40,7 +41,7 @@ namespace Mivolin.Common.Settings
 
         public void SetRegistryValue(string name, string value)
         {
-            Registry.SetValue(Registry.LocalMachine.Name + @"\" + ADAPTER_KEY, name, value);
+            Registry.SetValue(ADAPTER_KEY_NAME, name, value);
         }
     }
 }

@@ -49,26 +49,26 @@ namespace Mivolin.Terminal.Adapter.Updater.Utilities
             return false;
         }
 
-        string TidValue(IEnumerable<PosDetail> values, string mid)
+        bool ContainsTid(IEnumerable<PosDetail> values, string mid, string tid)
         {
             foreach (var keyValuePair in values)
             {
-                if (keyValuePair.Mid == mid)
-                    return keyValuePair.Tid;
+                if (keyValuePair.Mid == mid && keyValuePair.Tid == tid)
+                    return true;
             }
-            return string.Empty;
+            return false;
         }
 
         bool UpdateAlgorithmn(string mid, string tid, IEnumerable<PosDetail> staredList, IEnumerable<PosDetail> nonStaredList)
         {
             bool updateValue = true;    //default.
             if (ContainsMid(nonStaredList, mid))
-                if (TidValue(nonStaredList, mid)==tid)
+                if (ContainsTid(nonStaredList, mid, tid))
                     updateValue = false;
-                else if (TidValue(nonStaredList, mid) == "*")
+                else if (ContainsTid(nonStaredList, mid, "*"))
                 {
                     updateValue = false;
-                    if (ContainsMid(staredList, mid) && TidValue(staredList, mid) == tid)
+                    if (ContainsMid(staredList, mid) && ContainsTid(staredList, mid, tid))
                         updateValue = true;
                 }
             return updateValue;

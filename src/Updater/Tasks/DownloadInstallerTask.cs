@@ -1,5 +1,6 @@
 using System.IO;
 using Mivolin.Common.IO;
+using Mivolin.Common.Settings;
 using Mivolin.Terminal.Adapter.Install.Framework;
 using Mivolin.Terminal.Adapter.Install.Framework.Tasks;
 using Mivolin.Terminal.Adapter.Updater.Utilities;
@@ -15,7 +16,7 @@ namespace Mivolin.Terminal.Adapter.Updater.Tasks
 
         public override TaskResult Execute()
         {
-            FileToDownload = string.Format("{0}{1}/{2}", Mivolin.Common.Settings.IntegrationServers.INSTALLER_DOWNLOADS, this.Values["VersionNumber"], "Installer(MivolinTerminalAdapter).msi");
+            FileToDownload = string.Format("{0}{1}/{2}", IntegrationServers.INSTALLER_DOWNLOADS, Values[ValueNames.VERSION_NUMBER], "Installer(MivolinTerminalAdapter).msi");
             return base.Execute();
         }
 

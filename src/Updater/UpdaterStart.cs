@@ -1,4 +1,5 @@
 using System;
+using System.Diagnostics.CodeAnalysis;
 using Castle.Windsor;
 using Mivolin.Common.IO;
 using Mivolin.Common.Network;
@@ -13,7 +14,7 @@ using Mivolin.Terminal.Adapter.Updater.Utilities;
 
 namespace Mivolin.Terminal.Adapter.Updater
 {
-    [CoverageEx]
+    [ExcludeFromCodeCoverage]
     public static class ContainerBuilder 
     {
         public static IWindsorContainer Build()

@@ -1,4 +1,5 @@
 using System;
+using System.Diagnostics.CodeAnalysis;
 using Castle.MicroKernel.Facilities;
 using log4net;
 using Mivolin.Common.Utility;
@@ -6,7 +7,7 @@ using Mivolin.Common.Settings;
 
 namespace Mivolin.Terminal.Adapter.Updater.Utilities
 {
-    [CoverageEx]
+    [ExcludeFromCodeCoverage]
     public class UpdateLoggingFacility : AbstractFacility
     {
         protected override void Init()

@@ -41,9 +41,9 @@ namespace Mivolin.Terminal.Adapter.Updater.Utilities
 
         bool ContainsMid(IEnumerable<PosDetail> values, string mid)
         {
-            foreach (var keyValuePair in values)
+            foreach (var posDetail in values)
             {
-                if (keyValuePair.Mid == mid)
+                if (posDetail.Mid == mid)
                     return true;
             }
             return false;
@@ -51,9 +51,9 @@ namespace Mivolin.Terminal.Adapter.Updater.Utilities
 
         bool ContainsTid(IEnumerable<PosDetail> values, string mid, string tid)
         {
-            foreach (var keyValuePair in values)
+            foreach (var posDetail in values)
             {
-                if (keyValuePair.Mid == mid && keyValuePair.Tid == tid)
+                if (posDetail.Mid == mid && posDetail.Tid == tid)
                     return true;
             }
             return false;

@@ -38,9 +38,9 @@ namespace Mivolin.Terminal.Adapter.Install.Framework.Tasks
 
             try
             {
-                var taskCode = _processStarter.StartProcessWait(_fileToRun, _arguments);
-                if (taskCode != 0)
-                    result = Error(ErrorMessageBadReturnCode(taskCode));
+                var exitCode = _processStarter.StartProcessWait(_fileToRun, _arguments);
+                if (exitCode != 0)
+                    result = Error(ErrorMessageBadReturnCode(exitCode));
                 else
                     LogSuccess();
             }

@@ -94,13 +94,13 @@ namespace Mivolin.Terminal.Adapter.Install.Framework
 
         public static IDictionary<TKey, TValue> MergeValues<TKey, TValue>(params IDictionary<TKey, TValue>[] dictionaries)
         {
-            var value = new Dictionary<TKey, TValue>();
+            var mergedValues = new Dictionary<TKey, TValue>();
             foreach (var dictionary in dictionaries)
             {
                 foreach (var keyValuePair in dictionary)
-                    value[keyValuePair.Key] = keyValuePair.Value;
+                    mergedValues[keyValuePair.Key] = keyValuePair.Value;
             }
-            return value;
+            return mergedValues;
         }
     }
 }
